@@ -536,7 +536,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
                 {
                     //方块不在渲染区域内的话则不需要保存
                     int row = block.row - _parentDownCounter;
-                    if (row < typeArray.GetLength(0) - 1)
+                    if (row >= 0 && row < typeArray.GetLength(0) - 1)
                     {
                         typeArray[block.row - _parentDownCounter, block.column] = block.entityType;
                         numArray[block.row - _parentDownCounter, block.column] = block.number;
@@ -554,7 +554,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
                 if (prop != null && !prop.isDestroyed)
                 {
                     int row = prop.row - _parentDownCounter;
-                    if (row < typeArray.GetLength(0) - 1)
+                    if (row >= 0 && row < typeArray.GetLength(0) - 1)
                     {
                         typeArray[prop.row - _parentDownCounter, prop.column] = prop.entityType;
                         numArray[prop.row - _parentDownCounter, prop.column] = 0;
@@ -691,7 +691,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
         //详细的调试信息
         if (score > CaculateMaxScoreInLevel() || (winOrfail == 1 && score < CaculateMinScoreInLevel()))
         {
-            url = "http://203.0.113.10:9993/?game_name=" + Application.productName + "&stcs_type=2&i_param1=" + sortIndex + "&i_param2=" + section + "&i_param3=" + score + "&i_param4=" + winOrfail + "&i_param9=" + key +
+            url = GameSettings.statisticsURL + "/?game_name=" + Application.productName + "&stcs_type=2&i_param1=" + sortIndex + "&i_param2=" + section + "&i_param3=" + score + "&i_param4=" + winOrfail + "&i_param9=" + key +
         "&str_param8=" + DataSingleton.Instance.levelRowDataVerson + "&str_param7=9.99.9999";
 
             string errorType = "Max";
@@ -707,12 +707,12 @@ public class BaseStageBlockMgr : BaseBlockMgr
                 "M异常信息" + errorType;
 
             debugMessage = string.Empty;
-            debugMessageURL = "http://203.0.113.10:9993/?game_name=" + Application.productName + "&stcs_type=3&str_param7=" + detailDebugMessage;
+            debugMessageURL = GameSettings.statisticsURL + "/?game_name=" + Application.productName + "&stcs_type=3&str_param7=" + detailDebugMessage;
             deadBlockCount = 0;
         }
         else
         {
-          url = "http://203.0.113.10:9993/?game_name=" + Application.productName + "&stcs_type=2&i_param1=" + sortIndex + "&i_param2=" + section + "&i_param3=" + score + "&i_param4=" + winOrfail + "&i_param9=" + key +
+          url = GameSettings.statisticsURL + "/?game_name=" + Application.productName + "&stcs_type=2&i_param1=" + sortIndex + "&i_param2=" + section + "&i_param3=" + score + "&i_param4=" + winOrfail + "&i_param9=" + key +
         "&str_param8=" + DataSingleton.Instance.levelRowDataVerson + "&str_param7=" + Application.version;
         }
         return url;

@@ -1,0 +1,37 @@
+using UnityEngine.UI;
+
+/// <summary>
+/// Error notice; the text is fixed in the view.
+/// </summary>
+public class ErrorTipPanel : CPanel
+{
+    Button _button_close;
+
+    public ErrorTipPanel() : base("errortip_panel")
+    {
+    }
+
+    public override void DoStart()
+    {
+        base.DoStart();
+        _button_close = GetComponentInNode<Button>("Button_close");
+        _button_close.onClick.AddListener(OnClose);
+    }
+
+    #region 按钮事件
+    /// <summary>
+    /// 返回键同关闭按钮
+    /// </summary>
+    protected override void OnPressBack()
+    {
+        base.OnPressBack();
+        OnClose();
+    }
+
+    void OnClose()
+    {
+        WEntry.instance.GetManager<WAudioManager>().Play(10003);
+        WEntry.instance.GetManager<GameUIManager>().ClosePanel(GetType());
+    }
+    #endregion
+}
