@@ -10,6 +10,11 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        // 统计上报只发往本机：未指定 BALLBOUNCE_STATS_URL 时指向 127.0.0.1
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("BALLBOUNCE_STATS_URL")))
+        {
+            Environment.SetEnvironmentVariable("BALLBOUNCE_STATS_URL", "http://127.0.0.1:9993");
+        }
         Host.Boot(Path.Combine(Directory.GetCurrentDirectory(), "save"));
         Host.StartEntry(typeof(GameEntry));
         Host.Frame();

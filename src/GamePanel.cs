@@ -57,7 +57,7 @@ public class GamePanel : CPanel
     public override void Open(bool direct = false, params object[] args)
     {
         _gamingScene = WEntry.instance.GetManager<GameSceneManager>().currentScene as GamingScene;
-        _button_speed.gameObject.SetActive(false);
+        Deal2ResetSpeed();
         _button_recycle.gameObject.SetActive(false);
         _warning_obj.SetActive(false);
         _text_coins.text = DataSingleton.Instance.GameCoin.ToString();
@@ -93,12 +93,21 @@ public class GamePanel : CPanel
             _gamingScene.onClosedDeadWarning -= OnClosedDeadWarning;
             _gamingScene.isTouching = false;
         }
+        Deal2ResetSpeed();
+        base.Closed();
+    }
+
+    /// <summary>
+    /// 加速只在本回合有效：回合结束或关闭面板时恢复正常速度
+    /// </summary>
+    void Deal2ResetSpeed()
+    {
+        _button_speed.gameObject.SetActive(false);
         if (_isSpeedChanged)
         {
             Time.timeScale = 1f;
             _isSpeedChanged = false;
         }
-        base.Closed();
     }
 
     #region 场景消息
@@ -121,14 +130,18 @@ public class GamePanel : CPanel
     void OnAddSpeedControll(int speed)
     {
         _speed = speed;
-        _button_speed.GetComponentInChildren<Text>().text = "x" + speed;
         _button_speed.gameObject.SetActive(true);
+        _button_speed.GetComponentInChildren<Text>().text = "x" + speed;
     }
 
     void OnShowRecycleButton(bool show, bool[] enables)
     {
         _button_recycle.gameObject.SetActive(show);
         _button_recycle.interactable = enables == null || enables.Length == 0 || enables[0];
+        if (!show)
+        {
+            Deal2ResetSpeed();
+        }
     }
 
     void OnCheckPoint(int score)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -10,9 +11,10 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-    public static string Start(string onlineParams = null)
+    public static string Start(string onlineParams = null, string dir = null)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "ballbounce-tests", Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("BALLBOUNCE_STATS_URL", statisticsURL);
+        dir = dir ?? Path.Combine(Path.GetTempPath(), "ballbounce-tests", Guid.NewGuid().ToString("N"));
         Host.Boot(dir);
         if (onlineParams != null)
         {
@@ -23,7 +25,53 @@ public static class Play
         return dir;
     }
 
+    /// <summary>
+    /// 统计上报地址：本机上没有监听的端口，除非测试自己开了监听
+    /// </summary>
+    public static string statisticsURL = "http://127.0.0.1:9";
+
     public static GameUIManager ui { get { return WEntry.instance.GetManager<GameUIManager>(); } }
 
     public static GamingScene scene { get { return WEntry.instance.GetManager<GameSceneManager>().currentScene as GamingScene; } }
+
+    public static bool Shoot(float x, float y)
+    {
+        Host.Press("TouchArea", x, y);
+        Host.Release();
+        return WaitUntil(() => scene.isReady, 30f);
+    }
+
+    public static bool WaitUntil(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f)
+        {
+            Host.Wait(0.1f);
+        }
+        return done();
+    }
+
+    /// <summary>
+    /// 棋盘上每个方块与道具：类型:数字@x,y（世界坐标取整）
+    /// </summary>
+    public static List<string> Board()
+    {
+        List<string> board = new List<string>();
+        Transform blocksTf = scene.blockMgr.blocksTf;
+        for (int i = 0; i < blocksTf.childCount; i++)
+        {
+            Transform child = blocksTf.GetChild(i);
+            BaseBlock block = scene.blockMgr.GetEntityByTransform<BaseBlock>(child);
+            BaseProp prop = scene.blockMgr.GetEntityByTransform<BaseProp>(child);
+            if (block != null && !block.isDestroyed)
+            {
+                board.Add(block.entityType + ":" + block.number + "@" + Mathf.RoundToInt(child.position.x) + "," + Mathf.RoundToInt(child.position.y));
+            }
+            else if (prop != null && !prop.isDestroyed)
+            {
+                board.Add(prop.entityType + ":0@" + Mathf.RoundToInt(child.position.x) + "," + Mathf.RoundToInt(child.position.y));
+            }
+        }
+        board.Sort(StringComparer.Ordinal);
+        return board;
+    }
 }
