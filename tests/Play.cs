@@ -34,6 +34,20 @@ public static class Play
 
     public static GamingScene scene { get { return WEntry.instance.GetManager<GameSceneManager>().currentScene as GamingScene; } }
 
+    /// <summary>
+    /// 启动后从主页进入关卡列表并点开该关（需要时先解锁）
+    /// </summary>
+    public static void StartStage(int sortIndex, string onlineParams = null)
+    {
+        Start(onlineParams);
+        if (DataRecord.UnlockStageCount < sortIndex)
+        {
+            DataRecord.UnlockStageCount = sortIndex;
+        }
+        Host.Click("Button_play");
+        Host.Click("Button_stage" + sortIndex);
+    }
+
     public static bool Shoot(float x, float y)
     {
         Host.Press("TouchArea", x, y);
