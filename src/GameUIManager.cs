@@ -25,6 +25,7 @@ public class GameUIManager : WUIManager
         AddLogic<GiftTipsPanel>();
         AddLogic<DailyGiftPanel>();
         AddLogic<PropTipsPanel>();
+        AddLogic<OverPanel>();
     }
 
     public void PreLoadAllPanel()

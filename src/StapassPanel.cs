@@ -72,7 +72,6 @@ public class StapassPanel : CPanel
         _image_home_btn.GetComponent<Button>().onClick.AddListener(OnHomeAction);
         _image_sound_btn.GetComponent<Button>().onClick.AddListener(OnSoundAction);
         _image_music_btn.GetComponent<Button>().onClick.AddListener(OnMusicAction);
-        _image_replay_btn.GetComponent<Button>().onClick.AddListener(OnReplayAction);
 
         _text_title = GetComponentInNode<Text>("Text_title");
         _replay_btn = GetComponentInNode<Button>("Button_replay_over");

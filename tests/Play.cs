@@ -48,6 +48,25 @@ public static class Play
         Host.Click("Button_stage" + sortIndex);
     }
 
+    /// <summary>
+    /// 运行 action 并返回其间打印的内容（广告、音效、打开网址都打印一行）
+    /// </summary>
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return printed.ToString();
+    }
+
     public static bool Shoot(float x, float y)
     {
         Host.Press("TouchArea", x, y);
