@@ -264,7 +264,14 @@ namespace UnityEngine
                     case "release": Release(); break;
                     case "back": Back(); break;
                     case "show": output.Write(Show()); break;
-                    case "quit": return false;
+                    case "quit":
+                        // 退出前让在途的 WWW 请求跑完（最多约 5 秒），如同玩家停留片刻再关掉
+                        for (int i = 0; i < 500 && WWW._pending > 0; i++)
+                        {
+                            Frame();
+                            System.Threading.Thread.Sleep(10);
+                        }
+                        return false;
                     default: output.WriteLine("unknown command: " + line.Trim()); break;
                 }
             }

@@ -360,6 +360,7 @@ namespace UnityEngine
     {
         private static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
+        internal static int _pending;
         private volatile bool _isDone;
         private string _text = string.Empty;
         private string _error;
@@ -367,6 +368,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            Interlocked.Increment(ref _pending);
             Task.Run(Deal2Get);
         }
 
@@ -391,6 +393,7 @@ namespace UnityEngine
                 _error = e.Message;
             }
             _isDone = true;
+            Interlocked.Decrement(ref _pending);
         }
 
         public void Dispose() { _cancel.Cancel(); }
