@@ -1,37 +1,9 @@
-using UnityEngine.UI;
-
 /// <summary>
 /// Error notice; the text is fixed in the view.
 /// </summary>
-public class ErrorTipPanel : CPanel
+public class ErrorTipPanel : NoticePanel
 {
-    Button _button_close;
-
     public ErrorTipPanel() : base("errortip_panel")
     {
     }
-
-    public override void DoStart()
-    {
-        base.DoStart();
-        _button_close = GetComponentInNode<Button>("Button_close");
-        _button_close.onClick.AddListener(OnClose);
-    }
-
-    #region 按钮事件
-    /// <summary>
-    /// 返回键同关闭按钮
-    /// </summary>
-    protected override void OnPressBack()
-    {
-        base.OnPressBack();
-        OnClose();
-    }
-
-    void OnClose()
-    {
-        WEntry.instance.GetManager<WAudioManager>().Play(10003);
-        WEntry.instance.GetManager<GameUIManager>().ClosePanel(GetType());
-    }
-    #endregion
 }

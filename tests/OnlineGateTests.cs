@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using XFramework;
 using Xunit;
 
 public class OnlineGateTests
@@ -69,5 +70,14 @@ public class OnlineGateTests
         Assert.Equal(500, DataSingleton.Instance.GameCoin);
         Assert.True(DataSingleton.Instance.CostCoins(500));
         Assert.Equal(0, DataSingleton.Instance.GameCoin);
+    }
+
+    [Fact]
+    public void AnAdjustEventIsReportedOnceADayWhenItsTurnsAndTimeAreReached()
+    {
+        Play.StartStage(1, "in_app_adjust_opts\t{event_ids=ev_a,ev_b}{event1_opts=0,2}{event2_opts=99999,1}\n");
+        Assert.DoesNotContain("AdjustEvent", Play.Printed(() => Play.Shoot(540, 1500)));
+        Assert.Contains("[MagicSdk] AdjustEvent(ev_a)", Play.Printed(() => Play.Shoot(540, 1500)));
+        Assert.DoesNotContain("AdjustEvent", Play.Printed(() => XSingleton<AdjustSdk>.Instance.calculateDayPlayTime()));
     }
 }
