@@ -15,7 +15,7 @@ namespace UnityEngine
         private Vector3 _localScale = new Vector3(1f, 1f, 1f);
 
         #region 层级
-        public Transform parent { get { return _parent; } set { SetParent(value, true); } }
+        public Transform parent { get { return _parent; } }
         public int childCount { get { return _children.Count; } }
         public Transform GetChild(int index) { return _children[index]; }
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
@@ -53,12 +53,6 @@ namespace UnityEngine
         }
 
         private List<Transform> siblings { get { return _parent == null ? Loop._roots : _parent._children; } }
-
-        public void SetAsLastSibling()
-        {
-            siblings.Remove(this);
-            siblings.Add(this);
-        }
         #endregion
 
         #region 本地值
@@ -116,29 +110,12 @@ namespace UnityEngine
     /// <summary>正交相机：屏幕点与世界点按 Screen 尺寸、orthographicSize 和相机位置换算</summary>
     public class Camera : Behaviour
     {
-        private static readonly List<Camera> _allCameras = new List<Camera>();
-
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public Color backgroundColor;
         public int cullingMask = -1;
-
-        public Camera()
-        {
-            _allCameras.Add(this);
-        }
-
-        /// <summary>第一个启用的相机</summary>
-        public static Camera main
-        {
-            get
-            {
-                _allCameras.RemoveAll(c => c == null);
-                return _allCameras.Find(c => c.isActiveAndEnabled);
-            }
-        }
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {

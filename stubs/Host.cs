@@ -63,8 +63,6 @@ namespace UnityEngine
             Loop._time = Loop._fixedAccumulator = 0;
             Time.frameCount = 0;
             Time.timeScale = 1f;
-            Input._keysHeld.Clear();
-            Input._mouseHeld = false;
             Input.Deal2EndFrame();
             _pressed = _hover = null;
             lastError = null;
@@ -87,7 +85,6 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = FRAME_TIME;
             float dt = FRAME_TIME * Time.timeScale;
             Loop._time += dt;
             Loop._fixedAccumulator += dt;
@@ -154,8 +151,8 @@ namespace UnityEngine
             if (node == null)
                 return false;
             Input.mousePosition = new Vector3(x, y, 0f);
-            Input._mouseHeld = Input._mouseDown = true;
-            PointerEventData data = new PointerEventData { position = new Vector2(x, y) };
+            Input._mouseDown = true;
+            PointerEventData data = new PointerEventData();
             GameObject down = FindHandler<IPointerDownHandler>(node);
             Deal2Execute<IPointerDownHandler>(down, h => h.OnPointerDown(data));
             _pressed = down ?? FindHandler<IPointerClickHandler>(node);
@@ -173,9 +170,7 @@ namespace UnityEngine
         /// <summary>抬起：按下的节点收到 OnPointerUp，它也是点击处理者时再收到 OnPointerClick，然后跑一帧</summary>
         public static void Release()
         {
-            Input._mouseHeld = false;
-            Input._mouseUp = true;
-            PointerEventData data = new PointerEventData { position = new Vector2(Input.mousePosition.x, Input.mousePosition.y) };
+            PointerEventData data = new PointerEventData();
             Deal2Execute<IPointerUpHandler>(_pressed, h => h.OnPointerUp(data));
             if (_pressed != null && _hover != null && FindHandler<IPointerClickHandler>(_hover) == _pressed)
                 Deal2Execute<IPointerClickHandler>(_pressed, h => h.OnPointerClick(data));
@@ -186,10 +181,8 @@ namespace UnityEngine
         /// <summary>Android 返回键按下一帧</summary>
         public static void Back()
         {
-            Input._keysHeld.Add(KeyCode.Escape);
             Input._keysDown.Add(KeyCode.Escape);
             Frame();
-            Input._keysHeld.Remove(KeyCode.Escape);
         }
 
         /// <summary>节点或其最近的上级中第一个带有启用的 T 处理者的物体</summary>

@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return base.GetHashCode(); }
         #endregion
@@ -36,14 +35,10 @@ namespace UnityEngine
         }
 
         public static void DestroyObject(Object obj) { Destroy(obj); }
-        public static void DestroyImmediate(Object obj) { obj.Deal2Destroy(); }
         internal virtual void Deal2Destroy() { _destroyed = true; }
         #endregion
 
         #region 实例化
-        public static Object Instantiate(Object original) { return Clone(original, null, false); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false); }
         public static T Instantiate<T>(T original, Transform parent, bool worldSpace) where T : Object { return (T)Clone(original, parent, worldSpace); }
@@ -74,7 +69,6 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name, src.transform is RectTransform ? typeof(RectTransform) : null);
             go._activeSelf = parent != null && src.activeSelf;
             go.layer = src.layer;
-            go.tag = src.tag;
             go.transform.SetParent(parent, false);
             map[src] = go;
             map[src.transform] = go.transform;
@@ -116,9 +110,6 @@ namespace UnityEngine
         private readonly Transform _transform;
 
         public int layer;
-        public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>components 含 typeof(RectTransform) 时 transform 为 RectTransform</summary>
         public GameObject(string name, params Type[] components)
@@ -138,10 +129,8 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return _transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _activeSelf; } }
         public bool activeInHierarchy { get { return _inScene && _activeSelf && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string value) { return tag == value; }
 
         #region 激活
         public void SetActive(bool value)
@@ -196,8 +185,6 @@ namespace UnityEngine
             T[] all = GetComponents<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
-
-        public Component GetComponent(Type type) { return _components.Find(c => type.IsInstanceOfType(c)); }
 
         public T[] GetComponents<T>()
         {
@@ -273,14 +260,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public bool CompareTag(string value) { return _gameObject.tag == value; }
-        public void SendMessage(string methodName, object value = null) { _gameObject.SendMessage(methodName, value); }
 
         internal override void Deal2Destroy()
         {

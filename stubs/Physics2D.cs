@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum CollisionDetectionMode2D { Discrete, Continuous }
+    public enum RigidbodyType2D { Dynamic, Kinematic }
+    public enum CollisionDetectionMode2D { Continuous = 1 }
 
     #region 碰撞体、刚体
     /// <summary>
@@ -19,7 +19,7 @@ namespace UnityEngine
         internal int _index = -1;
 
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
+        public Vector2 offset { get; }
         public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
 
         public Collider2D() { _all.Add(this); }
@@ -64,23 +64,9 @@ namespace UnityEngine
         public RigidbodyType2D bodyType { get; set; }
         public float gravityScale { get; set; } = 1;
         public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-        public bool simulated { get; set; } = true;
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
+        public bool simulated { get; } = true;
 
         public Rigidbody2D() { _all.Add(this); }
-    }
-
-    public struct ContactPoint2D
-    {
-        public Vector2 point { get; internal set; }
-        /// <summary>
-        /// Points from the other collider towards this one
-        /// </summary>
-        public Vector2 normal { get; internal set; }
     }
 
     /// <summary>
@@ -89,10 +75,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public ContactPoint2D[] contacts { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
@@ -100,11 +83,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
-        public Vector2 centroid { get; internal set; }
-        public float distance { get; internal set; }
-        public float fraction { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
     #endregion
 
@@ -125,8 +103,6 @@ namespace UnityEngine
         {
             public Collider2D a;
             public Collider2D b;
-            public Vector2 point;
-            public Vector2 normal;
         }
 
         private const float Skin = 0.001f;
@@ -144,8 +120,6 @@ namespace UnityEngine
             _ignored[layer1, layer2] = _ignored[layer2, layer1] = ignore;
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => _ignored[layer1, layer2];
-
         /// <summary>
         /// First hit along the path (triggers included); a shape the cast starts inside is ignored
         /// </summary>
@@ -160,7 +134,7 @@ namespace UnityEngine
                 if ((layerMask & (1 << _live[i].gameObject.layer)) != 0 && Cast(origin, radius, d, _shapes[i], ref best, ref n))
                 {
                     Vector2 centroid = origin + d * best;
-                    hit = new RaycastHit2D { collider = _live[i], normal = n, distance = best, centroid = centroid, point = centroid - n * radius, fraction = best / distance };
+                    hit = new RaycastHit2D { collider = _live[i], normal = n, point = centroid - n * radius };
                 }
             }
             return hit;
@@ -219,8 +193,8 @@ namespace UnityEngine
 
             foreach ((string message, Pair p) in events)
             {
-                Deal2Send(message, p.a, p.b, p, 1);
-                Deal2Send(message, p.b, p.a, p, -1);
+                Deal2Send(message, p.a, p.b);
+                Deal2Send(message, p.b, p.a);
             }
         }
 
@@ -260,8 +234,6 @@ namespace UnityEngine
                     p = _contacts[Key(circle, hit)] = new Pair { a = circle, b = hit };
                     events.Add(("OnCollisionEnter2D", p));
                 }
-                p.point = c - n * me.r;
-                p.normal = ReferenceEquals(p.a, circle) ? n : -n;
             }
 
             Vector2 delta = c - me.c;
@@ -279,13 +251,13 @@ namespace UnityEngine
         /// <summary>
         /// Collision messages carry a Collision2D of the other side, trigger messages the other Collider2D
         /// </summary>
-        private static void Deal2Send(string message, Collider2D self, Collider2D other, Pair p, float sign)
+        private static void Deal2Send(string message, Collider2D self, Collider2D other)
         {
             if (self == null || other == null || !self.gameObject.activeInHierarchy) return;
             object arg = other;
             if (message.StartsWith("OnCollision"))
             {
-                arg = new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = p.point, normal = p.normal * sign } } };
+                arg = new Collision2D { collider = other };
             }
             self.gameObject.SendMessage(message, arg);
         }

@@ -14,25 +14,20 @@ using System.Web;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum KeyCode { Escape = 27, Mouse0 = 323 }
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
-    public enum SystemLanguage
-    {
-        Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28,
-        Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
-    }
+    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, ChineseSimplified = 40, ChineseTraditional = 41 }
 
     /// <summary>帧时间：Host.Frame 推进，每帧 1/60 秒乘 timeScale</summary>
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get { return (float)Loop._time; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
     }
 
     public class TextAsset : Object
@@ -49,7 +44,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -264,12 +258,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             StringBuilder sb = new StringBuilder();
@@ -292,8 +280,8 @@ namespace UnityEngine
         public static string productName { get { return "BallBounce"; } }
         public static string version { get { return "1.0.0"; } }
         public static string identifier { get { return "com.example.ballbounce"; } }
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
 
         /// <summary>可设置（Host.Boot 和测试设置）；PlayerPrefs 随之改读该目录</summary>
         public static string persistentDataPath
@@ -321,27 +309,19 @@ namespace UnityEngine
         public static string operatingSystem { get { return "Android OS 10 / API-29"; } }
     }
 
-    /// <summary>输入：状态由 Host 设置；Down/Up 只在一帧内为真</summary>
+    /// <summary>输入：状态由 Host 设置；Down 只在一帧内为真</summary>
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> _keysHeld = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
-        internal static bool _mouseHeld;
         internal static bool _mouseDown;
-        internal static bool _mouseUp;
 
         public static Vector3 mousePosition { get; internal set; }
-        public static bool GetKey(KeyCode key) { return _keysHeld.Contains(key) || key == KeyCode.Mouse0 && _mouseHeld; }
         public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key) || key == KeyCode.Mouse0 && _mouseDown; }
-        public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUp; }
 
         internal static void Deal2EndFrame()
         {
             _keysDown.Clear();
             _mouseDown = false;
-            _mouseUp = false;
         }
     }
 
@@ -352,7 +332,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + (message ?? "Null")); }
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + (message ?? "Null")); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
     }
 
     /// <summary>后台真实 HTTP GET；完成前 isDone 为 false</summary>

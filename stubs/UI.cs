@@ -7,14 +7,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, WorldSpace = 2 }
+    public enum SpriteDrawMode { Sliced = 1 }
 
     public class Canvas : Behaviour
     {
         public RenderMode renderMode;
         public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public class CanvasGroup : Behaviour
@@ -30,12 +29,7 @@ namespace UnityEngine
     /// <summary>音频占位：只有名字</summary>
     public class AudioClip : Object { }
 
-    public class Renderer : Behaviour
-    {
-        public int sortingOrder;
-    }
-
-    public class SpriteRenderer : Renderer
+    public class SpriteRenderer : Behaviour
     {
         public Sprite sprite;
         public Color color = new Color(1f, 1f, 1f, 1f);
@@ -43,41 +37,22 @@ namespace UnityEngine
         public SpriteDrawMode drawMode;
     }
 
-    public class LineRenderer : Renderer
+    public class LineRenderer : Behaviour
     {
-        private Vector3[] _positions = new Vector3[0];
-
-        public int positionCount
-        {
-            get { return _positions.Length; }
-            set { Array.Resize(ref _positions, value); }
-        }
-
-        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
     }
 
     public class Animator : Behaviour
     {
-        public float speed = 1f;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { }
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
     }
 
-    /// <summary>没有动画片段，播放即结束（isPlaying 总是 false）</summary>
+    /// <summary>没有动画片段，播放即结束</summary>
     public class Animation : Behaviour
     {
-        public bool isPlaying { get { return false; } }
         public bool Play() { return true; }
-        public bool Play(string animation) { return true; }
-        public void Stop() { }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play(bool withChildren = true) { isPlaying = true; }
-        public void Stop(bool withChildren = true) { isPlaying = false; }
     }
 
     /// <summary>播放时打印一行 "[audio] 片段名"</summary>
@@ -86,19 +61,14 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
             if (clip != null)
             {
-                isPlaying = true;
                 Console.Out.WriteLine("[audio] " + clip.name);
             }
         }
-
-        public void Stop() { isPlaying = false; }
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
         {
@@ -175,7 +145,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { _listeners.Add(call); }
         public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
 
         public void Invoke()
         {
@@ -187,13 +156,11 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 
     public class PointerEventData
     {
-        public Vector2 position;
     }
 }

@@ -11,7 +11,6 @@ public class WEffect : WLogic
     private float _life;
     private Action<WEffect> _onEnd;
 
-    public GameObject gameObject { get { return _gameObject; } }
     public Transform transform { get { return _gameObject.transform; } }
     #endregion
 

@@ -8,10 +8,6 @@ public class WLogic
     public bool isDestroyed { get { return _isDestroyed; } }
     #endregion
 
-    public WLogic()
-    {
-    }
-
     #region 生命周期
     public virtual void DoUpdate()
     {

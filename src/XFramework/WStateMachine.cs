@@ -6,7 +6,6 @@ using System;
 public class WStateMachine
 {
     private WState _currentState;
-    public WState currentState { get { return _currentState; } }
 
     public void Enter<TState>(object args) where TState : WState, new()
     {
