@@ -29,6 +29,7 @@ public class BaseBlockMgr : WLogic
     #region 事件机制
     public event Action<int> onAllBlockCrashed;
     public event Action<int, string> onChangeConfig;
+    public event Action onDeadWarning;
     public event Action onClosedDeadWarning;
     public event Action<int, float> onChangeScore;
     #endregion
@@ -180,12 +181,17 @@ public class BaseBlockMgr : WLogic
     }
 
     /// <summary>
-    /// 下移完成：最下一行没有方块时解除死亡警告
+    /// 下移完成：最下一行有方块时发出死亡警告，没有时解除
     /// </summary>
     protected virtual void Deal2ParentTFMoved()
     {
         _isReady = true;
-        if (onClosedDeadWarning != null && !_allBlocksEntityList.Exists(b => !b.isDestroyed && b.row - _parentDownCounter <= 0))
+        bool isDanger = _allBlocksEntityList.Exists(b => !b.isDestroyed && b.row - _parentDownCounter <= 0);
+        if (isDanger && onDeadWarning != null)
+        {
+            onDeadWarning();
+        }
+        else if (!isDanger && onClosedDeadWarning != null)
         {
             onClosedDeadWarning();
         }

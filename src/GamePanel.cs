@@ -71,7 +71,7 @@ public class GamePanel : CPanel
         _gamingScene.onBallCountChange += OnBallCountChange;
         _gamingScene.onAddSpeedControll += OnAddSpeedControll;
         _gamingScene.onShowRecycleButton += OnShowRecycleButton;
-        _gamingScene.onCheckPoint += OnCheckPoint;
+        _gamingScene.onDeadWarning += OnDeadWarning;
         _gamingScene.onChangeCoins += OnChangeCoins;
         _gamingScene.onChangeConfig += OnChangeConfig;
         _gamingScene.onClosedDeadWarning += OnClosedDeadWarning;
@@ -87,7 +87,7 @@ public class GamePanel : CPanel
             _gamingScene.onBallCountChange -= OnBallCountChange;
             _gamingScene.onAddSpeedControll -= OnAddSpeedControll;
             _gamingScene.onShowRecycleButton -= OnShowRecycleButton;
-            _gamingScene.onCheckPoint -= OnCheckPoint;
+            _gamingScene.onDeadWarning -= OnDeadWarning;
             _gamingScene.onChangeCoins -= OnChangeCoins;
             _gamingScene.onChangeConfig -= OnChangeConfig;
             _gamingScene.onClosedDeadWarning -= OnClosedDeadWarning;
@@ -144,7 +144,7 @@ public class GamePanel : CPanel
         }
     }
 
-    void OnCheckPoint(int score)
+    void OnDeadWarning()
     {
         _warning_obj.SetActive(true);
     }

@@ -128,6 +128,10 @@ public class GamingScene : GameScene
     /// </summary>
     public event Action<int, string> onChangeConfig;
     /// <summary>
+    /// 死亡警告
+    /// </summary>
+    public event Action onDeadWarning;
+    /// <summary>
     /// 解除类死亡警告
     /// </summary>
     public event Action onClosedDeadWarning;
@@ -483,6 +487,7 @@ public class GamingScene : GameScene
         //当前玩法特殊事件通用触发
         _blockMgr.onChangeConfig += OnChangeConfig;
         //死亡警告
+        _blockMgr.onDeadWarning += OnDeadWarning;
         _blockMgr.onClosedDeadWarning += OnClosedDeadWarning;
         //当前分数
         _blockMgr.onChangeScore += OnChangeScore;
@@ -742,6 +747,16 @@ public class GamingScene : GameScene
         if (onChangeConfig != null)
         {
             onChangeConfig(config_1, config_2);
+        }
+    }
+    /// <summary>
+    /// 最下一行有方块，发出警告
+    /// </summary>
+    public void OnDeadWarning()
+    {
+        if (onDeadWarning != null)
+        {
+            onDeadWarning();
         }
     }
     /// <summary>

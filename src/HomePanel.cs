@@ -29,7 +29,7 @@ public class HomePanel : CPanel
 
     public override void Open(bool direct = false, params object[] args)
     {
-        if (DataSingleton.Instance.IsNeed2ShowIcon())
+        if (MagicSDKUtil.GetInfo2HomeIcon() >= 0)
         {
             if (_itemIcon == null || _itemIcon.isDestroyed)
             {
@@ -80,7 +80,7 @@ public class HomePanel : CPanel
     /// </summary>
     public void ShowIcon()
     {
-        if (DataSingleton.Instance.IsNeed2ShowIcon() && _itemIcon != null && !_itemIcon.isDestroyed)
+        if (MagicSDKUtil.GetInfo2HomeIcon() >= 0 && _itemIcon != null && !_itemIcon.isDestroyed)
         {
             _itemIcon.ShowIcon();
         }

@@ -8,7 +8,7 @@ public class ScreenTests
 
 
     [Fact]
-    public void TheGameScreenShowsWhatTheSceneReports_AndPauseKeepsTheGameSpeed()
+    public void TheGameScreenShowsWhatTheSceneReports_WarnsOfABlockOnTheBottomRow_AndPauseKeepsTheGameSpeed()
     {
         Play.StartStage(1);
         Assert.Equal("x5", TurnTests.ShownText("Text_ballcount"));
@@ -25,6 +25,14 @@ public class ScreenTests
         Host.Back();
         Assert.True(Play.ui.IsPanelOnTop<GamePanel>(false));
         Assert.Equal(2f, Time.timeScale);
+
+        Play.StartStage(2);
+        Play.scene.HitAllBlock(0, true);
+        Host.Wait(0.5f);
+        Assert.DoesNotContain("Image_warning", Host.Show());
+        Play.StartStage(2);
+        Assert.True(Play.Shoot(540, 1500));
+        Assert.Contains("Image_warning/Text | Danger!", Host.Show());
     }
 
     [Fact]
@@ -97,7 +105,7 @@ public class ScreenTests
     [Fact]
     public void HomeShowsTheGuideIconThatOpensItsAddress_AndBackAsksToExit()
     {
-        Play.Start(ICON_PARAMS);
+        Play.Start(ICON_PARAMS.Replace("{result_icon_swt=1}", ""));
         Assert.Contains("OpenURL: http://127.0.0.1:1/home", Play.Printed(() => Assert.True(Host.Click("Button_icon"))));
         Play.ui.GetPanel<HomePanel>().HideIcon();
         Assert.False(Host.Click("Button_icon"));
