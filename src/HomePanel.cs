@@ -29,13 +29,14 @@ public class HomePanel : CPanel
 
     public override void Open(bool direct = false, params object[] args)
     {
-        if (MagicSDKUtil.GetInfo2HomeIcon() >= 0)
+        int iconType = MagicSDKUtil.GetInfo2HomeIcon();
+        if (iconType >= 0)
         {
             if (_itemIcon == null || _itemIcon.isDestroyed)
             {
                 _itemIcon = new ItemIconComponent(GetComponentInNode<RectTransform>(prefabName), _icon_position, IconType.homeIcon);
             }
-            _itemIcon.ShowOtherGameIcon(MagicSDKUtil.GetInfo2HomeIcon());
+            _itemIcon.ShowOtherGameIcon(iconType);
         }
         base.Open(direct, args);
     }
