@@ -707,7 +707,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
                 "M异常信息" + errorType;
 
             debugMessage = string.Empty;
-            debugMessageURL = GameSettings.statisticsURL + "/?game_name=" + Application.productName + "&stcs_type=3&str_param7=" + detailDebugMessage;
+            debugMessageURL = GameSettings.statisticsURL + "/?game_name=" + Application.productName + "&stcs_type=3&str_param7=" + WWW.EscapeURL(detailDebugMessage);
             deadBlockCount = 0;
         }
         else

@@ -514,8 +514,10 @@ public class GamingScene : GameScene
     /// </summary>
     public virtual bool StartGame(BlockMgrType type, int key)
     {
-        CreateBlockMgr(type, key);
-        _blockMgr.RecieveMessageFromOthers(2, "0");
+        if (CreateBlockMgr(type, key))
+        {
+            _blockMgr.RecieveMessageFromOthers(2, "0");
+        }
         return RestartGame();
     }
     /// <summary>
@@ -555,10 +557,10 @@ public class GamingScene : GameScene
         // Rebuilds the manager, then reloads the saved step before telling the block manager the
         // game was resumed with message 2, "1"; StartGame sends "0" instead.
         CreateBlockMgr(type, key);
-        Back2LastStep();
 
         if (_blockMgr != null)
         {
+            Back2LastStep();
             _blockMgr.RecieveMessageFromOthers(2, "1");
         }
     }
@@ -605,8 +607,14 @@ public class GamingScene : GameScene
     /// </summary>
     public virtual void Deal2ClearAllMsg(bool showEffect = false)
     {
-        _blockMgr.Deal2ClearAllMsg(showEffect);
-        _ballMgr.Deal2ClearAllMsg();
+        if (_blockMgr != null)
+        {
+            _blockMgr.Deal2ClearAllMsg(showEffect);
+        }
+        if (_ballMgr != null)
+        {
+            _ballMgr.Deal2ClearAllMsg();
+        }
     }
     /// <summary>
     /// 回收所有反弹球

@@ -189,7 +189,7 @@ public static class MagicSDKUtil
             return;
         }
         double num = 0;
-        num = System.Convert.ToDouble(str);
+        num = System.Convert.ToDouble(str, System.Globalization.CultureInfo.InvariantCulture);
         Debug.Log("AD_INTERSTITIAL number = " + num);
         if (num != 0)
         {
@@ -240,7 +240,7 @@ public static class MagicSDKUtil
             return;
         }
         double num = 0;
-        num = System.Convert.ToDouble(str);
+        num = System.Convert.ToDouble(str, System.Globalization.CultureInfo.InvariantCulture);
         Debug.Log(paramsKey + " number = " + num);
         if (num != 0)
         {
@@ -389,7 +389,7 @@ public static class MagicSDKUtil
         if (val != 0 && playTrack >= val)
         {
             string param = ParseUMengOnlineConfig(value, RATE_POP_TYPE);
-            int type = System.Convert.ToInt32(param);
+            int type = string.IsNullOrEmpty(param) ? 0 : System.Convert.ToInt32(param);
             Debug.Log("RATE_POP_TYPE = " + type);
             // The custom five-star panel is used only when rate_pop_type is 1 and the check switch
             // is off. In every other case the caller gets true with isShow5StarPanel false.

@@ -33,6 +33,18 @@ public class OnlineGateTests
         Assert.Contains("ShowInterstitial", Play.Printed(() => MagicSDKUtil.ShowInterstialAD(5, true)));
         Params("{ad_interstitial=0}");
         Assert.DoesNotContain("ShowInterstitial", Play.Printed(() => MagicSDKUtil.ShowInterstialAD(4, true)));
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Params("{ad_interstitial=2.5}{ad_stage=2.5}");
+            Assert.Contains("ShowInterstitial", Play.Printed(() => MagicSDKUtil.ShowInterstialAD(3, true)));
+            Assert.Contains("ShowInterstitial", Play.Printed(() => MagicSDKUtil.ShowInterstialAD("ad_stage", 3, true)));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -59,6 +71,9 @@ public class OnlineGateTests
         Assert.False(MagicSDKUtil.ShowRateBoard(2, true, out fiveStars));
         Params("", "{rate_pop=2}{rate_pop_type=0}");
         Assert.True(MagicSDKUtil.ShowRateBoard(3, false, out fiveStars));
+        Assert.False(fiveStars);
+        Params("", "{rate_pop=2}");
+        Assert.True(MagicSDKUtil.ShowRateBoard(2, false, out fiveStars));
         Assert.False(fiveStars);
     }
 
