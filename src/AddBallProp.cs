@@ -10,7 +10,7 @@ public class AddBallProp : BaseProp
     protected override void OnTriggerEnter2D(Collider2D obj)
     {
         // Layer 10 colliders consume the pickup without spawning a ball or playing the sound.
-        if (((Component)obj).gameObject.layer != 10)
+        if (obj.gameObject.layer != 10)
         {
             ((GamingScene)ownerScene).GetEntityManager<BallMgr>().AddNewBall(obj.gameObject.transform.position, true);
             #region  播放增加球声音

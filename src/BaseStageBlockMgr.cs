@@ -218,7 +218,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
                     int num = stageNumArray[_num2WillShowRow, i];
                     // Numbers are scaled down and rounded up, so a nonzero block never drops to 0.
                     // For example, 10 at rate 0.1 gives 9, and 1 at rate 0.25 stays 1.
-                    num = Mathf.CeilToInt((float)((1.0f - rate) * num));
+                    num = Mathf.CeilToInt((1.0f - rate) * num);
                     // The screen row equals maxRows minus the config row, which matches the
                     // mapping used during the initial spawn.
                     CreateEntityByInfo(stageTypeArray[_num2WillShowRow, i], num, stageRowdata.maxRows - _num2WillShowRow, i, gamingScene);

@@ -38,7 +38,7 @@ public class GameScene : WLogic
     {
         if (_camera == null)
         {
-            _camera = (T)Activator.CreateInstance(typeof(T), this, (Camera)null);
+            _camera = (T)Activator.CreateInstance(typeof(T), this, null);
         }
         return _camera as T;
     }

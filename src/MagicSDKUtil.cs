@@ -188,8 +188,7 @@ public static class MagicSDKUtil
         {
             return;
         }
-        double num = 0;
-        num = System.Convert.ToDouble(str, System.Globalization.CultureInfo.InvariantCulture);
+        double num = System.Convert.ToDouble(str, System.Globalization.CultureInfo.InvariantCulture);
         Debug.Log("AD_INTERSTITIAL number = " + num);
         if (num != 0)
         {
@@ -239,8 +238,7 @@ public static class MagicSDKUtil
         {
             return;
         }
-        double num = 0;
-        num = System.Convert.ToDouble(str, System.Globalization.CultureInfo.InvariantCulture);
+        double num = System.Convert.ToDouble(str, System.Globalization.CultureInfo.InvariantCulture);
         Debug.Log(paramsKey + " number = " + num);
         if (num != 0)
         {

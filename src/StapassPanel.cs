@@ -300,7 +300,7 @@ public class StapassPanel : CPanel
             int key = -1;
             if (_currentGamingScene.blockMgr != null)
             {
-                int myKey = ((LevelInfoSheetData)WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<LevelInfoSheetData>("")).GetRowData(_currentGamingScene.blockMgr.key).sortIndex;
+                int myKey = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<LevelInfoSheetData>("").GetRowData(_currentGamingScene.blockMgr.key).sortIndex;
                 // sortIndex is used as the list index of the next level; 0 or an index past the
                 // list end falls through to ChallengePanel.
                 if (myKey > 0 && myKey < XSingleton<DataSingleton>.Instance.levelInfoDataList.Count)

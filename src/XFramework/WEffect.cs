@@ -27,7 +27,7 @@ public class WEffect : WLogic
         if (prefab != null)
         {
             _life = rowData.life;
-            _gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab, parent, false);
+            _gameObject = UnityEngine.Object.Instantiate(prefab, parent, false);
         }
         else
         {

@@ -69,7 +69,7 @@ public class WPanel : WLogic
         if (_gameobject == null)
         {
             Transform root = _uiManager != null ? _uiManager.uiRoot : WEntry.instance.GetManager<WUIManager>().uiRoot;
-            _gameobject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/" + _prefabName), root, false);
+            _gameobject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UI/" + _prefabName), root, false);
             _gameobject.name = _prefabName;
             _gameobject.SetActive(false);
             _canvasGroup = _gameobject.GetComponent<CanvasGroup>();

@@ -37,7 +37,7 @@ public class WPoolUIComponent : WLogic
         }
         else
         {
-            _gameObject = (GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/" + prefabName), parent, false);
+            _gameObject = Object.Instantiate(Resources.Load<GameObject>("UI/" + prefabName), parent, false);
         }
     }
 

@@ -18,10 +18,10 @@ namespace XFramework
         {
             get
             {
-                if (XSingleton<T>.instance == null)
+                if (instance == null)
                 {
                     // isActive is set before construction and never reset here.
-                    XSingleton<T>.isActive = true;
+                    isActive = true;
 
                     // Public constructors are not searched, so a T with only a public ctor()
                     // throws.
