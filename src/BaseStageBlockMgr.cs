@@ -662,7 +662,7 @@ public class BaseStageBlockMgr : BaseBlockMgr
             case 1://汇报处于这一次死亡流程中死亡方块个数
                 deadBlockCount++;
                 break;
-            case 2://汇报关卡开始方式
+            case EMessageType.Stage_UI://汇报关卡开始方式
                 gameBeginType = message;
                 break;
         }

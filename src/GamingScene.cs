@@ -516,7 +516,7 @@ public class GamingScene : GameScene
     {
         if (CreateBlockMgr(type, key))
         {
-            _blockMgr.RecieveMessageFromOthers(2, "0");
+            _blockMgr.RecieveMessageFromOthers(EMessageType.Stage_UI, "0");
         }
         return RestartGame();
     }
@@ -555,13 +555,13 @@ public class GamingScene : GameScene
     public virtual void RestoreGame(BlockMgrType type, int key)
     {
         // Rebuilds the manager, then reloads the saved step before telling the block manager the
-        // game was resumed with message 2, "1"; StartGame sends "0" instead.
+        // game was resumed with Stage_UI "1"; StartGame sends "0" instead.
         CreateBlockMgr(type, key);
 
         if (_blockMgr != null)
         {
             Back2LastStep();
-            _blockMgr.RecieveMessageFromOthers(2, "1");
+            _blockMgr.RecieveMessageFromOthers(EMessageType.Stage_UI, "1");
         }
     }
     /// <summary>
