@@ -469,9 +469,9 @@ public class BaseStageBlockMgr : BaseBlockMgr
         int saveDownCounter = 0;
         int tempScore = 0;
         int isCanRevive = 0;
-        int memoryBallCount = 0;
-        int sortIndex = 0;
-        DataRecord.GetStageBlocksMessage(typeArray, numArray, out saveDownCounter,  out num2show, out tempScore,out isCanRevive,out memoryBallCount, out sortIndex);
+        int savedSortIndex = 0;
+        int savedKey = 0;
+        DataRecord.GetStageBlocksMessage(typeArray, numArray, out saveDownCounter,  out num2show, out tempScore,out isCanRevive,out savedSortIndex, out savedKey);
         _num2WillShowRow = num2show;
         _parentDownCounter = saveDownCounter;
         //如果作弊了 提交错误信息

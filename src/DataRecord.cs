@@ -82,7 +82,7 @@ public static class DataRecord
     /// <summary>
     /// 读取方块；后两个输出是保存时的 sortIndex 与 key
     /// </summary>
-    public static void GetStageBlocksMessage(int[,] typeArray, int[,] numArray, out int saveDownCounter, out int num2show, out int score, out int isCanRevive, out int memoryBallCount, out int sortIndex)
+    public static void GetStageBlocksMessage(int[,] typeArray, int[,] numArray, out int saveDownCounter, out int num2show, out int score, out int isCanRevive, out int savedSortIndex, out int savedKey)
     {
         string[] arrays = PlayerPrefs.GetString(PlayerPrefsKey.StageBlocksMessage.ToString(), "|").Split('|');
         String2Array(arrays[0], typeArray);
@@ -92,8 +92,8 @@ public static class DataRecord
         num2show = info[1];
         score = info[2];
         isCanRevive = info[3];
-        memoryBallCount = info[4];
-        sortIndex = info[5];
+        savedSortIndex = info[4];
+        savedKey = info[5];
     }
     /// <summary>
     /// 是否存在该关卡（key）中途保存的游戏
